@@ -1,0 +1,22 @@
+namespace tormelor
+{
+    public partial class tbb
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+        protected global::System.Web.UI.WebControls.SiteMapPath SiteMapPath1;
+        protected global::System.Web.UI.ScriptManager ScriptManager1;
+        protected global::System.Web.UI.UpdatePanel UpdatePanel1;
+        protected global::System.Web.UI.WebControls.TextBox txtdangan;
+        protected global::System.Web.UI.WebControls.DropDownList ddlfenlei;
+        protected global::System.Web.UI.WebControls.DropDownList ddlsmallfenlei;
+        protected global::System.Web.UI.WebControls.TextBox txtshijian1;
+        protected global::System.Web.UI.WebControls.TextBox txtshijian2;
+        protected global::System.Web.UI.WebControls.DropDownList ddllb;
+        protected global::System.Web.UI.WebControls.DropDownList ddlzhigong;
+        protected global::System.Web.UI.WebControls.DropDownList ddluserxm;
+        protected global::System.Web.UI.WebControls.Button ButtonSel;
+        protected global::System.Web.UI.UpdateProgress UpdateProgress1;
+        protected global::System.Web.UI.WebControls.GridView gdv;
+        protected global::xiaoqu.fenye fenye1;
+    }
+}

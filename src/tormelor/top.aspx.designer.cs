@@ -1,0 +1,7 @@
+namespace tormelor
+{
+    public partial class top
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    }
+}
