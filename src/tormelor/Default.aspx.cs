@@ -8,12 +8,8 @@ using System.Web.UI.HtmlControls;
 using System.Data.SqlClient;
 using System.Data.OleDb;
 using strClass;
-using codeFactory;
 using velrinor;
-using valradex_files;
-using velrinorname;
 using teldatec;
-using valradex_html;
 namespace tormelor
 {
     public class _Default : System.Web.UI.Page

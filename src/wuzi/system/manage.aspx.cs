@@ -54,7 +54,7 @@ namespace wuzi.system
         protected void gdv_RowDeleting(object sender, System.Web.UI.WebControls.GridViewDeleteEventArgs e)
         {           
             string sql = "delete from manage where id=" + Convert.ToInt64(this.gdv.DataKeys[e.RowIndex].Value).ToString();
-            wuzi.SqlHelper.ExecuteSql(sql);
+            SqlHelper.ExecuteSql(sql);
             DataGridDataBind();
         }
 
@@ -65,7 +65,7 @@ namespace wuzi.system
             DataView dv = new DataView();
             try
             {
-                dv = wuzi.SqlHelper.dataView(Sql);
+                dv = SqlHelper.dataView(Sql);
             }
             catch
             {
@@ -211,7 +211,7 @@ namespace wuzi.system
                 if (cb.Checked == true)
                 {
                     sql = "delete from manage where id=" + Convert.ToInt64(this.gdv.DataKeys[gi.RowIndex].Value).ToString();
-                    wuzi.SqlHelper.ExecuteSql(sql);
+                    SqlHelper.ExecuteSql(sql);
                 }
             }
             DataGridDataBind();
@@ -232,7 +232,7 @@ namespace wuzi.system
                 if (cb.Checked == true)
                 {
                     sql = "update manage set locked='Y' where id=" + Convert.ToInt64(this.gdv.DataKeys[gi.RowIndex].Value).ToString();
-                    wuzi.SqlHelper.ExecuteSql(sql);
+                    SqlHelper.ExecuteSql(sql);
                 }
             }
             DataGridDataBind();
@@ -253,7 +253,7 @@ namespace wuzi.system
                 if (cb.Checked == true)
                 {
                     sql = "update manage set locked='N' where id=" + Convert.ToInt64(this.gdv.DataKeys[gi.RowIndex].Value).ToString();
-                    wuzi.SqlHelper.ExecuteSql(sql);
+                    SqlHelper.ExecuteSql(sql);
                 }
             }
             DataGridDataBind();
