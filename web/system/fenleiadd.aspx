@@ -1,0 +1,18 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="wuzi.system.fenleiadd" %>
+<!DOCTYPE html>
+<html>
+<head><meta charset="utf-8" /><title>档案大类</title></head>
+<body>
+    <form id="form1" runat="server">
+        <h3>档案大类</h3>
+        <p>编号：<asp:TextBox ID="txtbianhao" runat="server" /></p>
+        <p>大类名称：<asp:TextBox ID="txtfenlei" runat="server" /></p>
+        <asp:Button ID="Button1" runat="server" Text="添加" OnClick="Button1_Click" />
+        <asp:Button ID="Button2" runat="server" Text="修改" OnClick="Button2_Click" Visible="false" />
+        <a href="fenlei.aspx">返回列表</a>
+        <asp:Label ID="labmsg" runat="server" />
+        <asp:HiddenField ID="tempid" runat="server" />
+        <asp:HiddenField ID="hidfenlei" runat="server" />
+    </form>
+</body>
+</html>
