@@ -76,8 +76,8 @@ public class EmployeeTests
 
         b.Post(eventTarget: "lbout");
         Assert.Equal("application/vnd.openxmlformats-officedocument.spreadsheetml.sheet", b.ContentType);
-        Assert.Contains(cardA, b.Html);
-        Assert.Contains(cardB, b.Html);
+        Assert.Contains(GridRows(b.Html), r => r.Contains(cardA) && r.Contains("职工丙"));
+        Assert.Contains(GridRows(b.Html), r => r.Contains(cardB) && r.Contains("职工乙"));
 
         rows = Rows(b);
         b.Post(eventTarget: "gdv", eventArgument: "Delete$" + rows.FindIndex(r => r.Contains(cardB)));

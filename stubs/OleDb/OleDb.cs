@@ -35,7 +35,7 @@ namespace System.Data.OleDb
         {
             Workbook = new DataSet();
             using (FileStream stream = File.Open(dataSource, FileMode.Open, FileAccess.Read, FileShare.Read))
-            using (IExcelDataReader reader = ExcelReaderFactory.CreateReader(stream))
+            using (IExcelDataReader reader = CreateReader(stream))
             {
                 do
                 {
@@ -63,6 +63,19 @@ namespace System.Data.OleDb
                     }
                     Workbook.Tables.Add(table);
                 } while (reader.NextResult());
+            }
+        }
+
+        // a file that is no workbook gets Jet's message
+        private static IExcelDataReader CreateReader(Stream stream)
+        {
+            try
+            {
+                return ExcelReaderFactory.CreateReader(stream);
+            }
+            catch (ExcelDataReader.Exceptions.ExcelReaderException e)
+            {
+                throw new InvalidOperationException("外部表不是预期的格式。", e);
             }
         }
 

@@ -235,7 +235,7 @@ namespace tormelor.system
         {
 
             Response.Charset = "GB2312";
-            Response.ContentEncoding = System.Text.Encoding.UTF7;
+            Response.ContentEncoding = System.Text.Encoding.GetEncoding("GB2312");
             Response.AppendHeader("Content-Disposition", "attachment;filename=" + System.Web.HttpUtility.UrlEncode(FileName, System.Text.Encoding.UTF8).ToString());
             this.Response.ContentType = FileType;
             this.EnableViewState = false;
