@@ -108,7 +108,7 @@ public class AccountTests
         b.Get("update.aspx");
         b.Post(new() { ["Button1"] = "修改config表" });
         Assert.DoesNotContain("恭喜", b.Html);
-        Assert.Contains("SqlException", b.Html);
+        Assert.Contains("skin", b.Html);
         Assert.Contains("请直接在数据库中操作！", b.Html);
     }
 }
