@@ -44,7 +44,7 @@ namespace tormelor
             //IP
             if (!check.IsForbidIP(check.getseting("ipconfig"), check.getip()))
             {
-                Response.Write("<script>alert('您的IP被限制登录系统，详情请联系管理员！');window.location.href='default.aspx'</script>");
+                Response.Write("<script>alert('您的IP被限制登录系统，详情请联系管理员！');window.location.href='Default.aspx'</script>");
                 Response.End();
             }
 
@@ -73,7 +73,7 @@ namespace tormelor
                     SqlHelper.ExecuteSql("update manage set lastlogintime='" + System.DateTime.Now.ToString() + "',lastloginip='" + this.Page.Request.UserHostAddress + "',logintimes=logintimes+1 where id=" + myred["id"].ToString());
                     myred.Close();
                     DateTime dateTime = Convert.ToDateTime(System.DateTime.Now.ToString());
-                    userclass.loginoutlog(Convert.ToInt64(userclass.getuserid()), dateTime, "1", check.getip());
+                    userclass.loginoutlog(Convert.ToInt64(mycookie["id"]), dateTime, "1", check.getip());
                     string url = "main.aspx";
                     Response.Redirect(url);
 
