@@ -17,6 +17,7 @@ namespace torvono
             Response.Cookies["xxuser"]["xm"] = null;
             Response.Cookies["xxuser"]["pwd"] = null;
             Response.Cookies["xxuser"]["jueseid"] = null;
+            Response.Cookies["xxuser"].Expires = DateTime.Now.AddDays(-1);
             Response.Redirect("Default.aspx");
         }
     }
