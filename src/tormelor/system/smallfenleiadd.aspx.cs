@@ -65,7 +65,7 @@ namespace tormelor.system
                 labmsg.Text = "<font color=red>小类编号不能为空！</font>/";
                 return;
             }
-            else if (SqlHelper.chkExist("select id from smallfenlei where smallfenlei='" + newsmallfenlei.Replace("'", "''") + "'and fenleiid='" + fenlei.Replace("'", "''") + "'"))
+            else if (SqlHelper.chkExist("select id from smallfenlei where smallfenlei='" + newsmallfenlei.Replace("'", "''") + "'and fenleiid='" + fenlei.Replace("'", "''") + "'") && newsmallfenlei != smallfenlei)
             {
                 labmsg.Text += "<font color=red>小类名称和系统中重复！</font>/";
                 return;
