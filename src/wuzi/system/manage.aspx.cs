@@ -271,7 +271,7 @@ namespace wuzi.system
         private void Export(string FileType, string FileName)
         {
             Response.Charset = "GB2312";
-            Response.ContentEncoding = System.Text.Encoding.UTF7;
+            Response.ContentEncoding = System.Text.Encoding.GetEncoding("GB2312");
             Response.AppendHeader("Content-Disposition", "attachment;filename=" + System.Web.HttpUtility.UrlEncode(FileName, System.Text.Encoding.UTF8).ToString());
             Response.ContentType = FileType;
             this.EnableViewState = false;
