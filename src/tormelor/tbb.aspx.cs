@@ -266,7 +266,7 @@ namespace tormelor
                 DataTable dt = SqlHelper.dataTable("select id,smallfenlei from smallfenlei where fenleiid='" + ddlfenlei.SelectedValue.Trim().Replace("'", "''") + "'");
                 this.ddlsmallfenlei.DataSource = dt;
                 this.ddlsmallfenlei.DataTextField = "smallfenlei";
-                this.ddlsmallfenlei.DataValueField = "smallfenlei";
+                this.ddlsmallfenlei.DataValueField = "id";
                 this.ddlsmallfenlei.DataBind();
                 this.ddlsmallfenlei.Items.Insert(0, new ListItem("请选择小类", ""));
             }

@@ -36,13 +36,12 @@ namespace tormelor.system
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            //生成档案
-            RandomNumber rn=new RandomNumber();
-            string sid = rn.GetRandom();
-            txtbianhao.Text = sid;
-       
             if (!IsPostBack)
             {
+                //生成档案
+                RandomNumber rn=new RandomNumber();
+                string sid = rn.GetRandom();
+                txtbianhao.Text = sid;
                 teldatec.check.islogin();          
 
                 //分类
@@ -198,7 +197,7 @@ namespace tormelor.system
 
                     try
                     {
-                        if (!SqlHelper.ExecuteUpdate(strsql))
+                        if (SqlHelper.ExecuteUpdate(strsql))
                         {
                             Response.Write("<script>alert('提示：档案信息修改成功！');open('dangan.aspx','_self');</script>");
                         }
@@ -261,7 +260,7 @@ namespace tormelor.system
 
                     try
                     {
-                        if (!SqlHelper.ExecuteUpdate(strsql))
+                        if (SqlHelper.ExecuteUpdate(strsql))
                         {
                             Response.Write("<script>alert('提示：档案信息修改成功！');open('dangan.aspx','_self');</script>");
                         }
@@ -352,7 +351,7 @@ namespace tormelor.system
 
                     try
                     {
-                        if (!SqlHelper.ExecuteUpdate(strsql.ToString()))
+                        if (SqlHelper.ExecuteUpdate(strsql.ToString()))
                         {
                             Response.Write("<script>alert('提示：档案信息添加成功！');open('dangan.aspx','_self');</script>");
                         Response.Write("<script language=javascript>alert('成功保存档案信息！！');if(confirm('是否继续添加？取消转到档案信息列表页')){window.location.href='?';}else{window.location.href='dangan.aspx';}</script>");
@@ -412,7 +411,7 @@ namespace tormelor.system
 
                     try
                     {
-                        if (!SqlHelper.ExecuteUpdate(strsql.ToString()))
+                        if (SqlHelper.ExecuteUpdate(strsql.ToString()))
                         {
                             Response.Write("<script>alert('提示：档案信息添加成功！');open('dangan.aspx','_self');</script>");
                          Response.Write("<script language=javascript>alert('成功保存档案信息！！');if(confirm('是否继续添加？取消转到档案信息列表页')){window.location.href='?';}else{window.location.href='dangan.aspx';}</script>");
