@@ -112,6 +112,7 @@ public class ArchiveTests
         b.Get("system/dangan.aspx");
         Assert.Null(Row("合同甲" + U));
         Assert.Contains(bh0, Row("合同丙" + U));
+        Assert.Contains(SmallA1, Row("合同丙" + U));
     }
 
     [Fact]

@@ -99,6 +99,7 @@ namespace tormelor.system
                         txtbeizhu.Text = dt.Rows[0]["beizhu"].ToString();
 
                         this.ddlfenlei.SelectedIndex = StringHelper.selectValue(this.ddlfenlei, dt.Rows[0]["fenlei"].ToString());
+                        ddlfenlei_SelectedIndexChanged(null, null);
 
                         this.ddlsmallfenlei.SelectedIndex = StringHelper.selectValue(this.ddlsmallfenlei, dt.Rows[0]["smallfenlei"].ToString());
 
