@@ -43,6 +43,8 @@ INSERT INTO config (danwei, lingdao, tel, fax, email, address, ipconfig, skin, w
 -- 角色：1 超级管理员，2 档案员
 INSERT INTO juese (juese, quanxian, menu) VALUES ('超级管理员', 0, '1,2,3,4,5,6,7,8,9,10,11,12,13,14,15')
 INSERT INTO juese (juese, quanxian, menu) VALUES ('档案员', 1, '1,2,3,5,6,9,14,15')
+INSERT INTO juese (juese, quanxian, menu) VALUES ('借阅员', 1, '3,15')
+INSERT INTO juese (juese, quanxian, menu) VALUES ('查询员', 1, '3,15')
 
 INSERT INTO manage (xm, userxm, pwd, xb, tel, email, qq, bumen, jueseid, locked, addtime, logintimes) VALUES ('admin', '系统管理员', '7fef6171469e80d32c0559f88b377245', '男', '010-12345678', 'admin@example.com', '', '档案室', 1, 'N', '2024-01-01 08:00:00', 0)
 INSERT INTO manage (xm, userxm, pwd, xb, tel, email, qq, bumen, jueseid, locked, addtime, logintimes) VALUES ('user1', '档案员', 'eb99717fa07728f35499635b9eea188b', '女', '010-12345670', 'user1@example.com', '', '档案室', 2, 'N', '2024-01-01 08:00:00', 0)

@@ -203,7 +203,7 @@ public class SystemTests
     }
 
     [Fact]
-    public void RolesAreListedAndSorted_DeletingNoneCheckedIsRefused()
+    public void RolesAreListedSortedAndDeleted_DeletingNoneCheckedIsRefused()
     {
         var b = Admin();
         b.Get("system/juese.aspx");
@@ -211,9 +211,18 @@ public class SystemTests
         Assert.Contains(">超级管理员<", rows[0]);
         Assert.Contains(">档案员<", rows[1]);
         b.Post(eventTarget: "gdv", eventArgument: "Sort$ID");
-        Assert.Contains(">档案员<", Rows(b.Html)[0]);
+        Assert.Contains(">查询员<", Rows(b.Html)[0]);
         b.Post(eventTarget: "lbdel");
         Assert.Contains("您至少要选择一条记录", b.Html);
+
+        b.Get("system/juese.aspx");
+        b.Post(eventTarget: "gdv", eventArgument: "Delete$" + Rows(b.Html).FindIndex(r => r.Contains(">借阅员<")));
+        Assert.DoesNotContain(">借阅员<", b.Html);
+        b.Post(new() { [Box(Row(b.Html, "查询员"))] = "on" }, eventTarget: "lbdel");
+        Assert.Contains("成功删除所选记录", b.Html);
+        b.Get("system/juese.aspx");
+        Assert.DoesNotContain(">查询员<", b.Html);
+        Assert.Contains(">档案员<", b.Html);
     }
 
     static void Select(Browser b, string text)
