@@ -177,7 +177,7 @@ public class ArchiveTests
         Assert.Null(Row("删除" + U + "一"));
         Assert.NotNull(Row("删除" + U + "二"));
 
-        string box = Regex.Match(Row("删除" + U + "二"), "name=\"([^\"]*CheckBox1)\"").Groups[1].Value;
+        string box = Browser.CheckBoxName(Row("删除" + U + "二"));
         b.Post(new() { [box] = "on" }, "LinkButton1");
         Assert.Contains("成功删除所选记录", b.Html);
         Search(new() { ["txtdangan"] = "删除" + U });

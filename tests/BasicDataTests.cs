@@ -22,9 +22,7 @@ public class BasicDataTests
     /// <summary>The index of the list's row that shows <paramref name="text"/> in a cell, -1 when none does.</summary>
     static int Row(string html, string text) => Rows(html).FindIndex(r => r.Contains(">" + text + "<"));
 
-    static List<string> Rows(string html) =>
-        Regex.Matches(Regex.Match(html, "id=\"gdv\".*?</table>", RegexOptions.Singleline).Value, "<tr[^>]*>(.*?)</tr>", RegexOptions.Singleline)
-            .Skip(1).Select(m => m.Groups[1].Value).ToList();
+    static List<string> Rows(string html) => Browser.GridRows(html);
 
     static string Add(Browser b, string page, string[] fields, string[] values)
     {
@@ -57,7 +55,7 @@ public class BasicDataTests
 
         b.Post(eventTarget: "gdv", eventArgument: "Delete$" + Row(b.Html, first));
         Assert.Equal(-1, Row(b.Html, first));
-        string box = Regex.Match(Rows(b.Html)[Row(b.Html, second)], "name=\"([^\"]*CheckBox1)\"").Groups[1].Value;
+        string box = Browser.CheckBoxName(Rows(b.Html)[Row(b.Html, second)]);
         Assert.Contains("成功删除所选记录", b.Post(new() { [box] = "on" }, eventTarget: "lbdel"));
         b.Get("system/" + page + ".aspx");
         Assert.Equal(-1, Row(b.Html, second));

@@ -33,16 +33,12 @@ public class EmployeeTests
         b.Post(new() { ["userxm"] = name, ["xb"] = "女", ["txtsfcard"] = card, ["txttel"] = "13900000000", ["txtqianming"] = sign, ["Button1"] = "添加" });
     }
 
-    static List<string> GridRows(string html) =>
-        Regex.Matches(Regex.Match(html, "<table[^>]*id=\"gdv\".*?</table>", RegexOptions.Singleline).Value, "<tr.*?</tr>", RegexOptions.Singleline)
-            .Skip(1).Select(m => m.Value).ToList();
-
     /// <summary>The list sorted by ID card (a click on its heading).</summary>
     static List<string> Rows(Browser b)
     {
         b.Get("system/zhigong.aspx");
         b.Post(eventTarget: "gdv", eventArgument: "Sort$sfcard");
-        return GridRows(b.Html);
+        return Browser.GridRows(b.Html);
     }
 
     static string Id(List<string> rows, string card) =>
@@ -76,14 +72,14 @@ public class EmployeeTests
 
         b.Post(eventTarget: "lbout");
         Assert.Equal("application/vnd.openxmlformats-officedocument.spreadsheetml.sheet", b.ContentType);
-        Assert.Contains(GridRows(b.Html), r => r.Contains(cardA) && r.Contains("职工丙"));
-        Assert.Contains(GridRows(b.Html), r => r.Contains(cardB) && r.Contains("职工乙"));
+        Assert.Contains(Browser.GridRows(b.Html), r => r.Contains(cardA) && r.Contains("职工丙"));
+        Assert.Contains(Browser.GridRows(b.Html), r => r.Contains(cardB) && r.Contains("职工乙"));
 
         rows = Rows(b);
         b.Post(eventTarget: "gdv", eventArgument: "Delete$" + rows.FindIndex(r => r.Contains(cardB)));
-        rows = GridRows(b.Html);
+        rows = Browser.GridRows(b.Html);
         Assert.DoesNotContain(rows, r => r.Contains(cardB));
-        string box = Regex.Match(rows.Single(r => r.Contains(cardA)), "name=\"([^\"]*CheckBox1)\"").Groups[1].Value;
+        string box = Browser.CheckBoxName(rows.Single(r => r.Contains(cardA)));
         b.Post(new() { [box] = "on" }, eventTarget: "lbdel");
         Assert.Contains("成功删除所选记录", b.Html);
         Assert.DoesNotContain(Rows(b), r => r.Contains(cardA));

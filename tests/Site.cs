@@ -144,6 +144,14 @@ public class Browser
         return form;
     }
 
+    /// <summary>The data rows of the page's list (GridView gdv), its heading left out.</summary>
+    public static List<string> GridRows(string html) =>
+        Regex.Matches(Regex.Match(html, "<table[^>]*id=\"gdv\".*?</table>", RegexOptions.Singleline).Value, "<tr.*?</tr>", RegexOptions.Singleline)
+            .Skip(1).Select(m => m.Value).ToList();
+
+    /// <summary>The form name of a list row's check box CheckBox1.</summary>
+    public static string CheckBoxName(string row) => Regex.Match(row, "name=\"([^\"]*CheckBox1)\"").Groups[1].Value;
+
     static string Attr(string tag, string name, string otherwise = "")
     {
         var m = Regex.Match(tag, "\\s" + name + "=\"([^\"]*)\"", RegexOptions.IgnoreCase);

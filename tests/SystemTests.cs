@@ -38,12 +38,11 @@ public class SystemTests
         b.Post(eventTarget: "gdv", eventArgument: "Sort$ID");
     }
 
-    static List<string> Rows(string html) =>
-        Regex.Matches(html, "<tr[^>]*>.*?</tr>", RegexOptions.Singleline).Select(m => m.Value).Where(r => r.Contains("CheckBox1")).ToList();
+    static List<string> Rows(string html) => Browser.GridRows(html);
 
     static string Row(string html, string text) => Rows(html).Single(r => r.Contains(">" + text + "<"));
 
-    static string Box(string row) => Regex.Match(row, "name=\"([^\"]*CheckBox1)\"").Groups[1].Value;
+    static string Box(string row) => Browser.CheckBoxName(row);
 
     static void Act(Browser b, string[] names, string target)
     {
