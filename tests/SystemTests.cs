@@ -113,6 +113,7 @@ public class SystemTests
         b.Get("system/manageadd.aspx");
         b.Post(new() { ["xm"] = a1, ["Button1"] = "添加" });
         Assert.Contains("用户名称和系统中重复", b.Html);
+        Assert.Contains("姓名不能为空", b.Html); // RequiredFieldValidator2 on the empty userxm
 
         ListNewestFirst(b);
         Assert.Contains("测试" + a2, Row(b.Html, a2));

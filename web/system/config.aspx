@@ -8,7 +8,7 @@
         <asp:UpdatePanel ID="UpdatePanel1" runat="server">
             <ContentTemplate>
                 <table>
-                    <tr><td>单位名称：</td><td><asp:TextBox ID="danwei" runat="server" /></td></tr>
+                    <tr><td>单位名称：</td><td><asp:TextBox ID="danwei" runat="server" /><asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="danwei" ErrorMessage="单位名称不能为空！" /></td></tr>
                     <tr><td>负责人：</td><td><asp:TextBox ID="lingdao" runat="server" /></td></tr>
                     <tr><td>电话：</td><td><asp:TextBox ID="tel" runat="server" /></td></tr>
                     <tr><td>传真：</td><td><asp:TextBox ID="fax" runat="server" /></td></tr>

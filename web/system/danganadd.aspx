@@ -8,7 +8,7 @@
         <p>类型：<asp:RadioButtonList ID="rbllb" runat="server" RepeatDirection="Horizontal" RepeatLayout="Flow" AutoPostBack="true" OnSelectedIndexChanged="rbllb_SelectedIndexChanged">
             <asp:ListItem Value="0" Selected="True">无交送人</asp:ListItem><asp:ListItem Value="1">有交送人</asp:ListItem></asp:RadioButtonList></p>
         <p>档案编号：<asp:TextBox ID="txtbianhao" runat="server" /></p>
-        <p>档案名称：<asp:TextBox ID="txtdangan" runat="server" /></p>
+        <p>档案名称：<asp:TextBox ID="txtdangan" runat="server" /><asp:RequiredFieldValidator ID="RequiredFieldValidator2" runat="server" ControlToValidate="txtdangan" ErrorMessage="档案名称不能为空！" /></p>
         <p>大类：<asp:DropDownList ID="ddlfenlei" runat="server" AppendDataBoundItems="true" AutoPostBack="true" OnSelectedIndexChanged="ddlfenlei_SelectedIndexChanged"><asp:ListItem Value="">请选择</asp:ListItem></asp:DropDownList>
             小类：<asp:DropDownList ID="ddlsmallfenlei" runat="server"><asp:ListItem Value="">请选择</asp:ListItem></asp:DropDownList></p>
         <p>档案柜：<asp:DropDownList ID="ddlangui" runat="server" AppendDataBoundItems="true"><asp:ListItem Value="">请选择</asp:ListItem></asp:DropDownList>

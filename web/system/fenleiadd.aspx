@@ -5,8 +5,8 @@
 <body>
     <form id="form1" runat="server">
         <h3>档案大类</h3>
-        <p>编号：<asp:TextBox ID="txtbianhao" runat="server" /></p>
-        <p>大类名称：<asp:TextBox ID="txtfenlei" runat="server" /></p>
+        <p>编号：<asp:TextBox ID="txtbianhao" runat="server" /><asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="txtbianhao" ErrorMessage="编号不能为空！" /></p>
+        <p>大类名称：<asp:TextBox ID="txtfenlei" runat="server" /><asp:RequiredFieldValidator ID="RequiredFieldValidator2" runat="server" ControlToValidate="txtfenlei" ErrorMessage="大类名不能为空！" /></p>
         <asp:Button ID="Button1" runat="server" Text="添加" OnClick="Button1_Click" />
         <asp:Button ID="Button2" runat="server" Text="修改" OnClick="Button2_Click" Visible="false" />
         <a href="fenlei.aspx">返回列表</a>

@@ -5,12 +5,12 @@
 <body>
     <form id="form1" runat="server">
         <h3>职工信息</h3>
-        姓名：<asp:TextBox ID="userxm" runat="server" /><br />
+        姓名：<asp:TextBox ID="userxm" runat="server" /><asp:RequiredFieldValidator ID="RequiredFieldValidator2" runat="server" ControlToValidate="userxm" ErrorMessage="姓名不能为空！" /><br />
         性别：<asp:RadioButtonList ID="xb" runat="server" RepeatDirection="Horizontal" RepeatLayout="Flow">
             <asp:ListItem Selected="True">男</asp:ListItem>
             <asp:ListItem>女</asp:ListItem>
         </asp:RadioButtonList><br />
-        身份证号：<asp:TextBox ID="txtsfcard" runat="server" /><br />
+        身份证号：<asp:TextBox ID="txtsfcard" runat="server" /><asp:RequiredFieldValidator ID="RequiredFieldValidator3" runat="server" ControlToValidate="txtsfcard" ErrorMessage="身份证号不能为空！" /><br />
         电话：<asp:TextBox ID="txttel" runat="server" /><br />
         邮箱：<asp:TextBox ID="txtemail" runat="server" /><br />
         QQ：<asp:TextBox ID="txtqq" runat="server" /><br />
