@@ -17,13 +17,14 @@ public class SqlHelper
     }
 
     /// <summary>
-    /// 返回第一行第一列，无记录时返回 null
+    /// 返回第一行第一列，无记录时返回 null；sql 中的 @参数 取 parameters 的值
     /// </summary>
-    public static object ExecuteScalar(string sql)
+    public static object ExecuteScalar(string sql, params SqlParameter[] parameters)
     {
         using (SqlConnection conn = new SqlConnection(connectionString))
         {
             SqlCommand cmd = new SqlCommand(sql, conn);
+            cmd.Parameters.AddRange(parameters);
             conn.Open();
             return cmd.ExecuteScalar();
         }

@@ -15,12 +15,18 @@ public class AccountTests
 
     static string NewName() => "u" + Guid.NewGuid().ToString("N")[..10];
 
-    /// <summary>A visitor goes for the change-password page, is sent to the login, follows its register link and signs up.</summary>
-    Browser Register(string user, string password)
+    /// <summary>A visitor goes for the change-password page, is sent to the login, follows its register link and signs up
+    /// (or opens a register link that names <paramref name="returnUrl"/>).</summary>
+    Browser Register(string user, string password, string returnUrl = null)
     {
         var b = new Browser(site);
-        b.Get("Account/ChangePassword.aspx");
-        b.Get("Account/" + System.Net.WebUtility.HtmlDecode(Regex.Match(b.Html, "id=\"RegisterHyperLink\" href=\"([^\"]*)\"").Groups[1].Value));
+        if (returnUrl != null)
+            b.Get("Account/Register.aspx?ReturnUrl=" + Uri.EscapeDataString(returnUrl));
+        else
+        {
+            b.Get("Account/ChangePassword.aspx");
+            b.Get("Account/" + System.Net.WebUtility.HtmlDecode(Regex.Match(b.Html, "id=\"RegisterHyperLink\" href=\"([^\"]*)\"").Groups[1].Value));
+        }
         string h = b.Html;
         b.Post(new()
         {
@@ -54,6 +60,14 @@ public class AccountTests
 
         Assert.True(OnChangePasswordForm(SignIn(first, "first1pw")));
         Assert.True(OnChangePasswordForm(SignIn(second, "second2pw")));
+    }
+
+    [Fact]
+    public void RegisteringWithAReturnAddressOnAnotherSiteStaysOnThisOne()
+    {
+        var b = Register(NewName(), "pass1word", "http://localhost:" + new Uri(site.BaseUrl).Port + "/top.aspx");
+        Assert.Equal(new Uri(site.BaseUrl).Host, b.Url.Host);
+        Assert.Equal("/", b.Url.AbsolutePath);
     }
 
     [Fact]

@@ -61,14 +61,14 @@ public class SystemTests
         try
         {
             // saved by UpdatePanel1's partial postback, as the page's script sends it
-            b.Post(new() { ["ScriptManager1"] = "UpdatePanel1|Button1", ["__ASYNCPOST"] = "true", ["danwei"] = "测试单位", ["tel"] = "010-7654321", ["ipconfig"] = "127.0.0.*", ["Button1"] = "保存" },
+            b.Post(new() { ["ScriptManager1"] = "UpdatePanel1|Button1", ["__ASYNCPOST"] = "true", ["danwei"] = "测试单位", ["tel"] = "010-7654321", ["ipconfig"] = "10.9.8|127.0.0.*", ["Button1"] = "保存" },
                 header: "X-MicrosoftAjax: Delta=true");
             Assert.Contains("|updatePanel|UpdatePanel1|", b.Html);
             Assert.Contains("系统设置修改成功", b.Html);
             b.Get("system/config.aspx");
             Assert.Contains("value=\"测试单位\"", b.Html);
             Assert.Contains("value=\"010-7654321\"", b.Html);
-            Assert.Contains("value=\"127.0.0.*\"", b.Html);
+            Assert.Contains("value=\"10.9.8|127.0.0.*\"", b.Html);
 
             var other = new Browser(site);
             Assert.Contains("您的IP被限制登录系统", other.Login("admin", "admin888", "X-Forwarded-For: 10.1.2.3"));
@@ -96,6 +96,7 @@ public class SystemTests
         Assert.Contains("原密码输入不正确", u.Html);
         u.Post(new() { ["txtoldpwd"] = "old123", ["txtpwd"] = "new456", ["txtpwd1"] = "new456", ["Button1"] = "修改" });
         Assert.Contains("密码修改成功", u.Html);
+        Assert.Contains(">修改密码<", u.Get("left.aspx"));   // still logged in with the new password
 
         var again = new Browser(site);
         Assert.Contains("用户名或密码错误", again.Login(name, "old123"));

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Data;
 using System.Web;
 using System.Web.UI;
@@ -17,7 +18,8 @@ namespace Common
 		public static void ShowNullTable(GridView grd)
 		{
 			if (grd.Rows.Count > 0) return;
-			if (grd.DataSource != null && ((DataView)grd.DataSource).Table.Rows.Count > 0)
+			object data = grd.DataSource is DataView ? ((DataView)grd.DataSource).Table : grd.DataSource is DataSet ? ((DataSet)grd.DataSource).Tables[0] : grd.DataSource;
+			if (data is DataTable ? ((DataTable)data).Rows.Count > 0 : data is ICollection && ((ICollection)data).Count > 0)
 			{
 				return;
 			}

@@ -54,12 +54,17 @@ namespace library
                 System.Drawing.Font font = new System.Drawing.Font(fonts[random.Next(fonts.Length)], 12, System.Drawing.FontStyle.Bold);
                 System.Drawing.Drawing2D.LinearGradientBrush brush = new System.Drawing.Drawing2D.LinearGradientBrush(new System.Drawing.Rectangle(0, 0, image.Width, image.Height), c[random.Next(c.Length)], c[random.Next(c.Length)], 1.2f, true);
                 g.DrawString(checkCode, font, brush, 2, 2);
-                g.DrawRectangle(new System.Drawing.Pen(System.Drawing.Color.Silver), 0, 0, image.Width - 1, image.Height - 1);
+                System.Drawing.Pen pen = new System.Drawing.Pen(System.Drawing.Color.Silver);
+                g.DrawRectangle(pen, 0, 0, image.Width - 1, image.Height - 1);
                 System.IO.MemoryStream stream = new System.IO.MemoryStream();
                 image.Save(stream, System.Drawing.Imaging.ImageFormat.Gif);
                 Response.ClearContent();
                 Response.ContentType = "image/Gif";
                 Response.BinaryWrite(stream.ToArray());
+                stream.Dispose();
+                pen.Dispose();
+                brush.Dispose();
+                font.Dispose();
             }
             finally
             {

@@ -63,6 +63,7 @@ namespace strgetvalue
            }
            return strResult;
        }
+        [System.ThreadStatic]
         private static string selectnode = "";
         /// <summary>
         /// 遍历treeview的已选中节点

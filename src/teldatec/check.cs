@@ -1,4 +1,5 @@
 using System;
+using System.Data.SqlClient;
 using System.Web;
 using System.Web.Security;
 using System.Web.UI;
@@ -10,11 +11,12 @@ namespace teldatec
     public class check
     {
         /// <summary>
-        /// 验证用户是不是已登录了
+        /// 验证用户是不是已登录了：Cookie 的用户ID、密码和角色须与 manage 表中的一致
         /// </summary>
         public static void islogin()
         {
-            if (HttpContext.Current.Request.Cookies["xxuser"] == null || HttpContext.Current.Request.Cookies["xxuser"]["xm"] == null || HttpContext.Current.Request.Cookies["xxuser"]["pwd"] == null || HttpContext.Current.Request.Cookies["xxuser"]["jueseid"] == null)
+            if (HttpContext.Current.Request.Cookies["xxuser"] == null || HttpContext.Current.Request.Cookies["xxuser"]["xm"] == null || HttpContext.Current.Request.Cookies["xxuser"]["pwd"] == null || HttpContext.Current.Request.Cookies["xxuser"]["jueseid"] == null
+                || SqlHelper.ExecuteScalar("select id from manage where cast(id as nvarchar(20))=@id and pwd=@pwd and cast(jueseid as nvarchar(20))=@jueseid", new SqlParameter("@id", HttpContext.Current.Request.Cookies["xxuser"]["id"] ?? ""), new SqlParameter("@pwd", HttpContext.Current.Request.Cookies["xxuser"]["pwd"]), new SqlParameter("@jueseid", HttpContext.Current.Request.Cookies["xxuser"]["jueseid"])) == null)
             {
                 HttpContext.Current.Response.Write("<script type='text/javascript'>window.top.location = '" + HttpContext.Current.Request.ApplicationPath + "Default.aspx';</script>");
                 HttpContext.Current.Response.End();
@@ -55,7 +57,7 @@ namespace teldatec
                 Count = 0;
                 for (j = 0; j <= ip2.Length - 1; j++)
                 {
-                    if (ip3[j].Trim() == "*" || ip3[j].Trim() == ip2[j].Trim())
+                    if (j < ip3.Length && (ip3[j].Trim() == "*" || ip3[j].Trim() == ip2[j].Trim()))
                         Count = Count + 1;
                 }
                 if (Count == 4)

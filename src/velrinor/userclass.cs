@@ -236,7 +236,7 @@ namespace velrinor
         public static string getmenuids(string jueseid)
         {
             string str = "0";
-            string jid = getjueseid();
+            string jid = jueseid;
             if (!isid(jid)) return str;
             object obj = SqlHelper.ExecuteScalar("select menu from juese where id=" + jid);
             if (obj != null)

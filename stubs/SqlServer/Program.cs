@@ -1,6 +1,6 @@
 // Stand-in for Microsoft SQL Server, which cannot be installed here.
 // It speaks the part of the TDS protocol that System.Data.SqlClient uses (PRELOGIN, LOGIN7, SQL batches,
-// ATTENTION) on 127.0.0.1, translates each T-SQL statement into SQLite and runs it on one SQLite file
+// sp_executesql calls, ATTENTION) on 127.0.0.1, translates each T-SQL statement into SQLite and runs it on one SQLite file
 // (Mono.Data.Sqlite), sending back result sets, row counts and errors the way SQL Server does.
 // Usage: mono SqlServer.exe <port> <sqlite-db-file> <schema.sql>
 // (the schema, T-SQL with optional GO lines, is run when the db file does not exist yet).
@@ -97,10 +97,11 @@ namespace SqlServerStub
                             Done(w, 0, 0, 0);
                         }
                         else if (type == 0x01) Batch(w, Encoding.Unicode.GetString(msg, BitConverter.ToInt32(msg, 0), msg.Length - BitConverter.ToInt32(msg, 0)));
+                        else if (type == 0x03) Rpc(w, msg);
                         else if (type == 0x06) Done(w, 0x20, 0, 0);
                         else
                         {
-                            Error(w, 50000, "This server accepts only SQL batches.");
+                            Error(w, 50000, "This server accepts only SQL batches and sp_executesql.");
                             Done(w, 0x02, 0, 0);
                         }
                         Send(s, o.ToArray(), packetSize);
@@ -217,6 +218,73 @@ namespace SqlServerStub
                 }
             }
             if (sts.Count == 0) Done(w, 0, 0, 0);
+        }
+
+        // sp_executesql, as SqlCommand sends a statement with parameters: each @name in the statement becomes
+        // its value as a literal, and the statement runs as a batch.
+        static void Rpc(BinaryWriter w, byte[] msg)
+        {
+            string sql;
+            var args = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            try
+            {
+                var r = new BinaryReader(new MemoryStream(msg));
+                r.ReadBytes(r.ReadInt32() - 4);     // ALL_HEADERS
+                int n = r.ReadUInt16();
+                string proc = n == 0xFFFF ? r.ReadUInt16().ToString(Inv) : Encoding.Unicode.GetString(r.ReadBytes(n * 2));
+                if (proc != "10" && !proc.EndsWith("sp_executesql", StringComparison.OrdinalIgnoreCase))
+                    throw new Exception("Could not find stored procedure '" + proc + "'.");
+                r.ReadUInt16();                     // option flags
+                var values = new List<object>();
+                var names = new List<string>();
+                while (r.BaseStream.Position < r.BaseStream.Length)
+                {
+                    names.Add(Encoding.Unicode.GetString(r.ReadBytes(r.ReadByte() * 2)));
+                    r.ReadByte();                   // status flags
+                    values.Add(Param(r));
+                }
+                sql = (string)values[0];
+                for (int i = 2; i < values.Count; i++)
+                {
+                    object v = values[i];
+                    args[names[i]] = v == null ? "NULL" : v is string ? "'" + ((string)v).Replace("'", "''") + "'" : Convert.ToString(v, Inv);
+                }
+            }
+            catch (Exception e) { Fail(w, e); return; }
+            string a;
+            Batch(w, string.Join(" ", Tokens(sql).Select(t => args.TryGetValue(t, out a) ? a : t)));
+        }
+
+        // One parameter's value: int, bit and float types, and Unicode strings (nvarchar, nchar, ntext).
+        static object Param(BinaryReader r)
+        {
+            byte t = r.ReadByte();
+            if (t == 0x26 || t == 0x68 || t == 0x6D)
+            {
+                r.ReadByte();
+                byte[] b = r.ReadBytes(r.ReadByte());
+                if (b.Length == 0) return null;
+                if (t == 0x6D) return b.Length == 4 ? BitConverter.ToSingle(b, 0) : BitConverter.ToDouble(b, 0);
+                return b.Length == 1 ? b[0] : b.Length == 2 ? BitConverter.ToInt16(b, 0) : b.Length == 4 ? BitConverter.ToInt32(b, 0) : BitConverter.ToInt64(b, 0);
+            }
+            if (t == 0x63)
+            {
+                r.ReadBytes(4 + 5);                 // max length, collation
+                int len = r.ReadInt32();
+                return len < 0 ? null : Encoding.Unicode.GetString(r.ReadBytes(len));
+            }
+            if (t != 0xE7 && t != 0xEF) throw new Exception("This server takes no parameters of type 0x" + t.ToString("X2") + ".");
+            int max = r.ReadUInt16();
+            r.ReadBytes(5);                         // collation
+            if (max != 0xFFFF)
+            {
+                int len = r.ReadUInt16();
+                return len == 0xFFFF ? null : Encoding.Unicode.GetString(r.ReadBytes(len));
+            }
+            if (r.ReadUInt64() == ulong.MaxValue) return null;   // nvarchar(max): chunks up to an empty one
+            var m = new MemoryStream();
+            for (int c; (c = r.ReadInt32()) > 0; ) m.Write(r.ReadBytes(c), 0, c);
+            return Encoding.Unicode.GetString(m.ToArray());
         }
 
         static readonly string[][] Errors =

@@ -1,4 +1,5 @@
 using System;
+using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.Security;
 using System.Web.UI;
@@ -10,7 +11,9 @@ namespace dangan.Account
     {
         protected void Page_Load(object sender, EventArgs e)
         {
-            RegisterUser.ContinueDestinationPageUrl = Request.QueryString["ReturnUrl"];
+            // 只回到本站的页面（相对地址），不跳到别的网站
+            string returnUrl = Request.QueryString["ReturnUrl"];
+            RegisterUser.ContinueDestinationPageUrl = returnUrl != null && Regex.IsMatch(returnUrl, @"^(~?/(?![/\\])|[\w.-]+([/?#]|$))") ? returnUrl : null;
         }
 
         protected void RegisterUser_CreatedUser(object sender, EventArgs e)

@@ -51,6 +51,13 @@ namespace wuzi.system
             }
             string sql = "update manage set pwd='" + strClass.StringHelper.Get_MD5(newpwd) + "' where xm='" + username.Replace("'", "''") + "'";
             SqlHelper.ExecuteSql(sql);
+            if (Request.Cookies["xxuser"] != null)
+            {   // 登录检查核对 Cookie 中的密码，改密码后 Cookie 随之更新，不必重新登录
+                HttpCookie mycookie = Request.Cookies["xxuser"];
+                mycookie["pwd"] = strClass.StringHelper.Get_MD5(newpwd);
+                mycookie.Expires = System.DateTime.Now.AddHours(2.0);
+                Response.Cookies.Add(mycookie);
+            }
             labmsg.Text = "<font color=red>密码修改成功！</font>";
 
         }
