@@ -65,7 +65,9 @@ public class BasicDataTests
     public void BigCategories()
     {
         string t = Tag();
-        Pair(Admin(), "fenlei", "bianhao", new[] { "txtbianhao", "txtfenlei" },
+        var b = Admin();
+        Assert.Contains("确定删除吗", b.Get("system/fenlei.aspx")); // asked before the first bulk delete too
+        Pair(b, "fenlei", "bianhao", new[] { "txtbianhao", "txtfenlei" },
             new[] { "F" + t + "1", "大类甲" + t }, new[] { "F" + t + "2", "大类乙" + t },
             new[] { "F" + t + "9", "大类乙" + t }, "分类名称和系统中重复", "F" + t + "3");
     }

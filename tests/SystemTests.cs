@@ -107,16 +107,21 @@ public class SystemTests
     public void AdministratorsAreAddedAndEdited_ADuplicateNameIsRefused()
     {
         var b = Admin();
-        string a1 = Unique("a"), a2 = Unique("a");
+        string a1 = Unique("a"), a2 = Unique("a"), a3 = Unique("a");
         AddAdmin(b, a1);
         AddAdmin(b, a2);
         b.Get("system/manageadd.aspx");
         b.Post(new() { ["xm"] = a1, ["Button1"] = "添加" });
         Assert.Contains("用户名称和系统中重复", b.Html);
         Assert.Contains("姓名不能为空", b.Html); // RequiredFieldValidator2 on the empty userxm
+        foreach (System.Net.Cookie c in b.Cookies.GetAllCookies()) c.Expired = true; // the session ran out
+        b.Post(new() { ["xm"] = a3, ["userxm"] = a3, ["Button1"] = "添加" });
+        Assert.Contains("window.top.location = '/Default.aspx'", b.Html);
+        b.Login("admin", "admin888");
 
         ListNewestFirst(b);
         Assert.Contains("测试" + a2, Row(b.Html, a2));
+        Assert.DoesNotContain(">" + a3 + "<", b.Html);
         string id = Regex.Match(Row(b.Html, a1), "manageadd.aspx\\?id=(\\d+)").Groups[1].Value;
         b.Get("system/manageadd.aspx?id=" + id);
         Assert.Contains("value=\"" + a1 + "\"", b.Html);
@@ -138,6 +143,9 @@ public class SystemTests
         ListNewestFirst(b);
         Act(b, new[] { a1, a2 }, "LBsuo");
         Assert.Contains("成功锁定所选记录", b.Html);
+        ListNewestFirst(b);
+        b.Get("system/" + Regex.Match(Row(b.Html, a1), "manageadd.aspx\\?id=\\d+").Value);
+        b.Post(new() { ["Button2"] = "修改" }); // the edit form keeps the lock
         ListNewestFirst(b);
         Assert.Contains(">Y<", Row(b.Html, a1));
         Assert.Contains(">Y<", Row(b.Html, a2));
@@ -180,7 +188,7 @@ public class SystemTests
         AddAdmin(b, a2);
         ListNewestFirst(b);
         b.Post(eventTarget: "LinkButton2");
-        Assert.Equal("application/vnd.openxmlformats-officedocument.spreadsheetml.sheet", b.ContentType);
+        Assert.Equal("application/vnd.ms-excel", b.ContentType);
         Assert.Contains(">超级管理员<", Row(b.Html, a1));
         Assert.Contains(">测试" + a2 + "<", Row(b.Html, a2));
     }
@@ -207,6 +215,7 @@ public class SystemTests
     {
         var b = Admin();
         b.Get("system/juese.aspx");
+        Assert.Contains("确定删除吗", b.Html); // asked before the first bulk delete too
         var rows = Rows(b.Html);
         Assert.Contains(">超级管理员<", rows[0]);
         Assert.Contains(">档案员<", rows[1]);
@@ -268,6 +277,13 @@ public class SystemTests
         b.Get("system/MenuGL.aspx");
         Assert.DoesNotContain(top, b.Html);
         Assert.DoesNotContain(child, b.Html);
+
+        // menu ids of 500 and more, as the identity reaches them over time, are in the tree too
+        b.Post(new() { ["txtname"] = top, ["txtpx"] = "91", ["Button5"] = "添加顶级菜单" });
+        b.Get("system/MenuGL.aspx");
+        Select(b, top);
+        for (int i = 0; i < 500; i++) b.Post(new() { ["txtname"] = child + i, ["txtpx"] = "1", ["Button6"] = "添加子菜单" });
+        Assert.Contains(">" + child + "499<", b.Get("system/MenuGL.aspx"));
     }
 
     [Fact]

@@ -25,7 +25,7 @@ namespace wuzi
         {
             get
             {
-                object obj = Session["CurrentPageIndex"];
+                object obj = Session["jueseCurrentPageIndex"];
                 if (obj == null)
                 {
                     return 1;
@@ -35,14 +35,14 @@ namespace wuzi
             }
             set
             {
-                Session["CurrentPageIndex"] = value;
+                Session["jueseCurrentPageIndex"] = value;
             }
         }
         public string rownum
         {
             get
             {
-                object obj = Session["page"];
+                object obj = Session["juesepage"];
                 if (obj == null)
                 {
                     return "10";
@@ -52,16 +52,16 @@ namespace wuzi
             }
             set
             {
-                Session["page"] = value;
+                Session["juesepage"] = value;
             }
         }
         protected void Page_Load(object sender, EventArgs e)
         {
+            teldatec.check.islogin();
             fenye1.NavigationClick += new EventHandler(this.fenye1_NavigationClick);
-
+            lbdel.Attributes.Add("onclick", "javascript:return confirm('确定删除吗?');");
             if (!IsPostBack)
             {
-                teldatec.check.islogin();
                 if (velrinor.userclass.getqx() != 0)
                 {
                     //权限判断处理过程开始
@@ -106,13 +106,13 @@ namespace wuzi
         }
         protected void LinkButton1_Click(object sender, EventArgs e)
         {
+            if (velrinor.userclass.getqx() != 0 && velrinor.userclass.isdel(velrinor.userclass.getjueseid(), velrinor.userclass.menuid("system/juese.aspx")) != "1") return;
             if (teldatec.check.ischecked(gdv) <= 0)
             {
                 Response.Write("<script>alert('您至少要选择一条记录。');window.history.go(-1);</script>");
             }
             else
             {
-                lbdel.Attributes.Add("onclick", "javascript:return confirm('确定删除吗?');");
                 foreach (GridViewRow Grv in gdv.Rows)
                 {
                     CheckBox CheckBox1 = (CheckBox)Grv.FindControl("CheckBox1");
@@ -128,6 +128,7 @@ namespace wuzi
         }
         protected void gdv_RowDeleting(object sender, GridViewDeleteEventArgs e)
         {
+            if (velrinor.userclass.getqx() != 0 && velrinor.userclass.isdel(velrinor.userclass.getjueseid(), velrinor.userclass.menuid("system/juese.aspx")) != "1") return;
             string sql = "delete from juese where id=" + gdv.DataKeys[e.RowIndex].Value.ToString();
 
             SqlHelper.ExecuteSql(sql);

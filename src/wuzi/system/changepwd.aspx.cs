@@ -39,7 +39,7 @@ namespace wuzi.system
                 labmsg.Text = "<font color=red>新密码必须输入！</font>";
                 return;
             }
-            if (strClass.StringHelper.Get_MD5(oldpwd) != SqlHelper.ExecuteScalar("select pwd from manage where xm='" + username.Replace("'", "''") + "'").ToString())
+            if (strClass.StringHelper.Get_MD5(oldpwd) != Convert.ToString(SqlHelper.ExecuteScalar("select pwd from manage where xm='" + username.Replace("'", "''") + "'")))
             {
                 labmsg.Text = "<font color=red>原密码输入不正确！</font>";
                 return;

@@ -32,11 +32,12 @@ namespace wuzi.system
         {
             if (!IsPostBack)
             {
+                SqlDataReader dr = null;
                 try
                 {
                     string sql = "select * from config";
 
-                    SqlDataReader dr = SqlHelper.dataReader(sql);
+                    dr = SqlHelper.dataReader(sql);
 
                     dr.Read();
 
@@ -47,14 +48,16 @@ namespace wuzi.system
                     email.Text = dr["email"].ToString();
                     address.Text = dr["address"].ToString();
                     ipconfig.Text = dr["ipconfig"].ToString();
-
-                    dr.Close();
                 }
 
                 catch (Exception ex)
                 {
                     Response.Write(ex.Message);
 
+                }
+                finally
+                {
+                    SqlHelper.closeDataReader(ref dr);
                 }
 
             }

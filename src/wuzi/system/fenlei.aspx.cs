@@ -14,7 +14,9 @@ namespace wuzi.system
     {
         protected void Page_Load(object sender, EventArgs e)
         {
+            check.islogin();
             fenye1.NavigationClick += new EventHandler(fenye1_NavigationClick);
+            lbdel.Attributes.Add("onclick", "javascript:return confirm('确定删除吗?');");
             if (!IsPostBack)
             {
                 //权限控制
@@ -49,11 +51,11 @@ namespace wuzi.system
         {
             set
             {
-                this.Session["CurrentPageIndex"] = value;
+                this.Session["fenleiCurrentPageIndex"] = value;
             }
             get
             {
-                object o = this.Session["CurrentPageIndex"];
+                object o = this.Session["fenleiCurrentPageIndex"];
                 if (o == null)
                 {
                     return 1;
@@ -69,11 +71,11 @@ namespace wuzi.system
         {
             set
             {
-                this.Session["page"] = value;
+                this.Session["fenleipage"] = value;
             }
             get
             {
-                object o = this.Session["page"];
+                object o = this.Session["fenleipage"];
                 if (o == null)
                 {
                     return "10";
@@ -100,13 +102,13 @@ namespace wuzi.system
         }
         protected void LinkButton1_Click(object sender, EventArgs e)
         {
+            if (velrinor.userclass.getqx() != 0 && velrinor.userclass.isdel(velrinor.userclass.getjueseid(), velrinor.userclass.menuid("system/fenlei.aspx")) != "1") return;
             if (check.ischecked(gdv) <= 0)
             {
                 Response.Write("<script>alert('您至少要选择一条记录。');window.history.go(-1);</script>");
             }
             else
             {
-                lbdel.Attributes.Add("onclick", "javascript:return confirm('确定删除吗?');");
                 foreach (GridViewRow gr in gdv.Rows)
                 {
                     CheckBox CheckBox1 = (CheckBox)gr.FindControl("CheckBox1");
@@ -124,6 +126,7 @@ namespace wuzi.system
         }
         protected void gdv_RowDeleting(object sender, GridViewDeleteEventArgs e)
         {
+            if (velrinor.userclass.getqx() != 0 && velrinor.userclass.isdel(velrinor.userclass.getjueseid(), velrinor.userclass.menuid("system/fenlei.aspx")) != "1") return;
             string sql = "delete from fenlei where id=" + gdv.DataKeys[e.RowIndex].Value.ToString();
             SqlHelper.ExecuteSql(sql);
 

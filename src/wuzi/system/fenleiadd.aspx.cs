@@ -26,10 +26,9 @@ namespace wuzi.system
 
         protected void Page_Load(object sender, EventArgs e)
         {
+            check.islogin();
             if (!IsPostBack)
             {
-                check.islogin();
-
                 if (Request.QueryString["id"] != null)
                 {
                     this.Button1.Visible = false;

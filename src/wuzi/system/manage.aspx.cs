@@ -21,11 +21,11 @@ namespace wuzi.system
 
         protected void Page_Load(object sender, EventArgs e)
         {
+            teldatec.check.islogin();
             fenye1.NavigationClick += new EventHandler(this.fenye1_NavigationClick);//声明事件
             lbdel.Attributes.Add("onclick", "javascript:return confirm('确定删除吗?');");
             if (!IsPostBack)
             {
-                teldatec.check.islogin();
                 if (velrinor.userclass.getqx() != 0)
                 {
                     string jsid = velrinor.userclass.getjueseid(); string currentid = velrinor.userclass.menuid("system/manage.aspx");
@@ -53,6 +53,7 @@ namespace wuzi.system
          
         protected void gdv_RowDeleting(object sender, System.Web.UI.WebControls.GridViewDeleteEventArgs e)
         {           
+            if (velrinor.userclass.getqx() != 0 && velrinor.userclass.isdel(velrinor.userclass.getjueseid(), velrinor.userclass.menuid("system/manage.aspx")) != "1") return;
             string sql = "delete from manage where id=" + Convert.ToInt64(this.gdv.DataKeys[e.RowIndex].Value).ToString();
             SqlHelper.ExecuteSql(sql);
             DataGridDataBind();
@@ -139,7 +140,7 @@ namespace wuzi.system
         {
             get
             {
-                Object CurrentPageIndex = Session["CurrentPageIndex"];
+                Object CurrentPageIndex = Session["manageCurrentPageIndex"];
                 if (CurrentPageIndex == null)
                 {
                     return 1;
@@ -151,7 +152,7 @@ namespace wuzi.system
             }
             set
             {
-                Session["CurrentPageIndex"] = value;
+                Session["manageCurrentPageIndex"] = value;
             }
 
         }
@@ -159,7 +160,7 @@ namespace wuzi.system
         {
             get
             {
-                Object obj = Session["page"];
+                Object obj = Session["managepage"];
                 if (obj == null)
                 {
                     return "10";
@@ -171,7 +172,7 @@ namespace wuzi.system
             }
             set
             {
-                Session["page"] = value;
+                Session["managepage"] = value;
             }
 
         }
@@ -198,6 +199,7 @@ namespace wuzi.system
         //删除操作
         protected void LinkButton1_Click(object sender, EventArgs e)
         {
+            if (velrinor.userclass.getqx() != 0 && velrinor.userclass.isdel(velrinor.userclass.getjueseid(), velrinor.userclass.menuid("system/manage.aspx")) != "1") return;
             string sql;
             if (teldatec.check.ischecked(gdv) <= 0)
             {
@@ -266,7 +268,7 @@ namespace wuzi.system
         protected void LinkButton2_Click1(object sender, EventArgs e)
         {
            
-            Export("application/vnd.openxmlformats-officedocument.spreadsheetml.sheet", "用户导出列表.xls");
+            Export("application/vnd.ms-excel", "用户导出列表.xls");
         }
         private void Export(string FileType, string FileName)
         {

@@ -35,9 +35,9 @@ namespace wuzi.system
 
         protected void Page_Load(object sender, EventArgs e)
         {
+            teldatec.check.islogin();
             if (!IsPostBack)
             {
-                teldatec.check.islogin();
                 //绑定用户类别
                 DataTable dt = SqlHelper.dataTable("SELECT [id],[juese]  FROM [juese]");
                 this.ddljueseid.DataSource = dt;
@@ -65,6 +65,7 @@ namespace wuzi.system
                         txtemail.Text = dttempadd.Rows[0]["email"].ToString();
                         txtqq.Text = dttempadd.Rows[0]["qq"].ToString();
                         txttel.Text = dttempadd.Rows[0]["tel"].ToString();
+                        rbllocked.Text = dttempadd.Rows[0]["locked"].ToString();
                         ddljueseid.SelectedIndex = strClass.StringHelper.selectValue(ddljueseid, dttempadd.Rows[0]["jueseid"].ToString());
                     }
 
@@ -99,6 +100,11 @@ namespace wuzi.system
             if (SqlHelper.chkExist("select id from manage where xm='" + xms + "'") && xms != oldxms)
             {
                 labmsg.Text += "<font color=red>用户名称和系统中重复！</font>/";
+                return;
+            }
+            if (pwd != pwdr)
+            {
+                labmsg.Text += "<font color=red>两次密码输入不一致！</font>/";
                 return;
             }
             if (pwd != "")
@@ -146,6 +152,11 @@ namespace wuzi.system
             if (SqlHelper.chkExist("select id from manage where xm='" + xms + "'"))
             {
                 labmsg.Text += "<font color=red>用户名称和系统中重复！</font>/";
+                return;
+            }
+            if (pwd != pwdr)
+            {
+                labmsg.Text += "<font color=red>两次密码输入不一致！</font>/";
                 return;
             }
             if (pwd != "")

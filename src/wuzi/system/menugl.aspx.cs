@@ -15,15 +15,16 @@ namespace wuzi.system
             if (!IsPostBack)
             {
                 Button8.Attributes.Add("onclick", "javascript:return confirm('确定删除吗?');");
+                System.Data.SqlClient.SqlDataReader theReader = null;
                 try
                 {
                     //填充菜单树
                     String sql = "select * from menu order by px asc";
-                    System.Data.SqlClient.SqlDataReader theReader = SqlHelper.dataReader(sql);
+                    theReader = SqlHelper.dataReader(sql);
 
-                    //先创建一个用于存放TreeNode的数组,		
-                    TreeNode[] tr = new TreeNode[500];
-                    for (int i = 0; i < tr.Length; i++) tr[i] = new TreeNode();
+                    //先创建一个按菜单ID存放TreeNode的字典,取不到的ID就新建一个
+                    System.Collections.Generic.Dictionary<long, TreeNode> nodes = new System.Collections.Generic.Dictionary<long, TreeNode>();
+                    Func<long, TreeNode> tr = id => nodes.ContainsKey(id) ? nodes[id] : (nodes[id] = new TreeNode());
 
                     //读取数据	
                     //之所以使用IDataReader,是为了尽量使用最快的查询方式
@@ -35,18 +36,17 @@ namespace wuzi.system
                         long MenuId = (long)theReader["menuid"];
                         if (parentID != 0)
                         {
-                            tr[MenuId].Text = theReader["menu"].ToString();
-                            tr[MenuId].Value = theReader["menuid"].ToString();
-                            tr[parentID].ChildNodes.Add(tr[MenuId]);
+                            tr(MenuId).Text = theReader["menu"].ToString();
+                            tr(MenuId).Value = theReader["menuid"].ToString();
+                            tr(parentID).ChildNodes.Add(tr(MenuId));
                         }
                         else
                         {
-                            tr[MenuId].Text = theReader["menu"].ToString();
-                            tr[MenuId].Value = theReader["menuid"].ToString();
-                            this.TreeView1.Nodes.Add(tr[MenuId]);
+                            tr(MenuId).Text = theReader["menu"].ToString();
+                            tr(MenuId).Value = theReader["menuid"].ToString();
+                            this.TreeView1.Nodes.Add(tr(MenuId));
                         }
                     }
-                    theReader.Close();
                 }
                 catch (Exception ex)
                 {
@@ -54,6 +54,7 @@ namespace wuzi.system
                 }
                 finally
                 {
+                    SqlHelper.closeDataReader(ref theReader);
                 }
             }
         }
