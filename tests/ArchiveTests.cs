@@ -130,6 +130,16 @@ public class ArchiveTests
         Assert.Contains("档案编号和系统中重复", b.Html);
         Search(new() { ["txtdangan"] = "重号乙" + U });
         Assert.DoesNotContain(taken, Row("重号乙" + U));
+
+        // A session that expired while the form was open saves nothing.
+        b.Get("system/danganadd.aspx");
+        foreach (Cookie c in b.Cookies.GetCookies(b.Url)) c.Expired = true;
+        b.Post(new() { ["txtdangan"] = "过期" + U, ["ddlfenlei"] = Option("ddlfenlei", CatA), ["ddlangui"] = Option("ddlangui", Cabinet),
+            ["ddlguishi"] = Option("ddlguishi", Room), ["ddlfuzeren"] = Option("ddlfuzeren", "系统管理员"), ["Button1"] = "添加" });
+        Assert.Contains("window.top.location = '/Default.aspx'", b.Html);
+        b.Login("admin", "admin888");
+        Search(new() { ["txtdangan"] = "过期" + U });
+        Assert.Null(Row("过期" + U));
     }
 
     [Fact]
@@ -168,6 +178,7 @@ public class ArchiveTests
     [Fact]
     public void Deletes_by_row_and_by_check()
     {
+        Assert.Contains("确定删除吗", b.Get("system/dangan.aspx"));
         AddArchive("删除" + U + "一", CatA, SmallA1);
         AddArchive("删除" + U + "二", CatA, SmallA1);
         Search(new() { ["txtdangan"] = "删除" + U });

@@ -75,6 +75,7 @@ public class BasicDataTests
     {
         var b = Admin();
         string t = Tag(), big = "大类" + t;
+        Assert.Contains("确定删除吗", b.Get("system/smallfenlei.aspx"));
         Add(b, "fenlei", new[] { "txtbianhao", "txtfenlei" }, new[] { "B" + t, big });
         b.Get("system/smallfenleiadd.aspx");
         string bigId = Regex.Match(b.Html, "<option value=\"(\\d+)\">" + big + "<").Groups[1].Value;
@@ -96,7 +97,9 @@ public class BasicDataTests
     public void Cabinets()
     {
         string t = Tag();
-        Pair(Admin(), "angui", "bianhao", new[] { "txtbianhao", "txtanguiming" },
+        var b = Admin();
+        Assert.Contains("确定删除吗", b.Get("system/angui.aspx"));
+        Pair(b, "angui", "bianhao", new[] { "txtbianhao", "txtanguiming" },
             new[] { "A" + t + "1", "柜甲" + t }, new[] { "A" + t + "2", "柜乙" + t },
             new[] { "A" + t + "2", "柜丙" + t }, "档案柜编号和系统中重复", "A" + t + "3");
     }
@@ -105,7 +108,9 @@ public class BasicDataTests
     public void CabinetRooms()
     {
         string t = Tag();
-        Pair(Admin(), "guishi", "guishibianhao", new[] { "txtbianhao" },
+        var b = Admin();
+        Assert.Contains("确定删除吗", b.Get("system/guishi.aspx"));
+        Pair(b, "guishi", "guishibianhao", new[] { "txtbianhao" },
             new[] { "G" + t + "1" }, new[] { "G" + t + "2" }, new[] { "" }, "档案柜柜室编号不能为空", "G" + t + "3");
     }
 }

@@ -103,6 +103,14 @@ public class EmployeeTests
         var rows = Rows(b);
         Assert.Single(rows, r => r.Contains(card));
         Assert.Single(rows, r => r.Contains(other));
+
+        // A session that expired while the form was open saves nothing.
+        string late = Card();
+        b.Get("system/zhigongadd.aspx");
+        foreach (System.Net.Cookie c in b.Cookies.GetCookies(b.Url)) c.Expired = true;
+        b.Post(new() { ["userxm"] = "职工己", ["txtsfcard"] = late, ["Button1"] = "添加" });
+        Assert.Contains("window.top.location = '/Default.aspx'", b.Html);
+        Assert.DoesNotContain(Rows(Admin()), r => r.Contains(late));
     }
 
     [Fact]

@@ -19,7 +19,9 @@ namespace tormelor.system
 
         protected void Page_Load(object sender, EventArgs e)
         {
+            teldatec.check.islogin();
             fenye1.NavigationClick += new EventHandler(this.fenye1_NavigationClick);//声明事件
+            lbdel.Attributes.Add("onclick", "javascript:return confirm('确定删除吗?');");
             if (!IsPostBack)
             {
                 if (velrinor.userclass.getqx() != 0)
@@ -61,13 +63,13 @@ namespace tormelor.system
         //删除操作
         protected void LinkButton1_Click(object sender, EventArgs e)
         {
+            if (velrinor.userclass.getqx() != 0 && velrinor.userclass.isdel(velrinor.userclass.getjueseid(), velrinor.userclass.menuid("system/angui.aspx")) != "1") return;
             string sql;
             if (teldatec.check.ischecked(gdv) <= 0)
             {
                 Response.Write("<script>alert('您至少要选择一条记录。');window.history.go(-1);</script>");
             } else
             { 
-            lbdel.Attributes.Add("onclick", "javascript:return confirm('确定删除吗?');");
 
             foreach (GridViewRow gi in this.gdv.Rows)
             {
@@ -85,6 +87,7 @@ namespace tormelor.system
 
         protected void gdv_RowDeleting(object sender, System.Web.UI.WebControls.GridViewDeleteEventArgs e)
         {
+            if (velrinor.userclass.getqx() != 0 && velrinor.userclass.isdel(velrinor.userclass.getjueseid(), velrinor.userclass.menuid("system/angui.aspx")) != "1") return;
             string sql = "delete from anguiming where id=" + Convert.ToInt64(this.gdv.DataKeys[e.RowIndex].Value).ToString();
             SqlHelper.ExecuteSql(sql);
             DataGridDataBind();

@@ -28,9 +28,9 @@ namespace tormelor.system
 
         protected void Page_Load(object sender, EventArgs e)
         {
+            check.islogin();
             if (!IsPostBack)
             {
-                check.islogin();
                 if (Request.QueryString["id"] != null)
                 {
                     Button1.Visible = false;

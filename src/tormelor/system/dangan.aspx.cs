@@ -16,6 +16,7 @@ namespace tormelor.system
         protected void Page_Load(object sender, EventArgs e)
         {
             this.fenye1.NavigationClick += new System.EventHandler(this.fenye1_NavigationClick);
+            this.LinkButton1.Attributes.Add("onclick", "javascript:return confirm('确定删除吗?');");
             if (!IsPostBack)
             {
                 try
@@ -289,7 +290,6 @@ namespace tormelor.system
                 return;
             }
 
-            this.LinkButton1.Attributes.Add("onclick", "javascript:return confirm('确定删除吗?');");
             foreach (GridViewRow dgi in this.gdv.Rows)
             {
                 CheckBox ChkID = (CheckBox)dgi.FindControl("CheckBox1");

@@ -36,13 +36,13 @@ namespace tormelor.system
 
         protected void Page_Load(object sender, EventArgs e)
         {
+            teldatec.check.islogin();
             if (!IsPostBack)
             {
                 //生成档案
                 RandomNumber rn=new RandomNumber();
                 string sid = rn.GetRandom();
                 txtbianhao.Text = sid;
-                teldatec.check.islogin();          
 
                 //分类
                 DataTable dtfenlei = SqlHelper.dataTable("SELECT [id],[fenlei]  FROM [fenlei]");

@@ -61,8 +61,10 @@ namespace tormelor.system
         }
         protected void Page_Load(object sender, EventArgs e)
         {
+            check.islogin();
 
             fenye1.NavigationClick += new System.EventHandler(fenye1_NavigationClick);
+            lbdel.Attributes.Add("onclick", "javascript:return confirm('确定删除吗?');");
            
 
             if (!IsPostBack)
@@ -118,6 +120,7 @@ namespace tormelor.system
 
         protected void LinkButton1_Click(object sender, EventArgs e)
         {
+            if (userclass.getqx() != 0 && userclass.isdel(userclass.getjueseid(), userclass.menuid("system/guishi.aspx")) != "1") return;
             if (check.ischecked(gdv) <= 0)
             {
                 Response.Write("<script>alert('您至少要选择一条记录。');window.history.go(-1);</script>");
@@ -125,7 +128,6 @@ namespace tormelor.system
             else
             {
 
-                lbdel.Attributes.Add("onclick", "javascript:return confirm('确定删除吗?');");
                 foreach (GridViewRow row in gdv.Rows)
                 {
 
@@ -144,6 +146,7 @@ namespace tormelor.system
 
         protected void gdv_RowDeleting(object sender, GridViewDeleteEventArgs e)
         {
+            if (userclass.getqx() != 0 && userclass.isdel(userclass.getjueseid(), userclass.menuid("system/guishi.aspx")) != "1") return;
             string sql = "delete from guishi where id=" + gdv.DataKeys[e.RowIndex].Value.ToString();
             SqlHelper.ExecuteSql(sql);
             this.DataGridDataBind();

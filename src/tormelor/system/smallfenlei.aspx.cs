@@ -14,7 +14,9 @@ namespace tormelor.system
     {
         protected void Page_Load(object sender, EventArgs e)
         {
+            check.islogin();
             fenye1.NavigationClick += new EventHandler(fenye1_NavigationClick);
+            lbdel.Attributes.Add("onclick", "javascript:return confirm('确定删除吗?');");
             if (!IsPostBack)
             {
                 //权限控制
@@ -100,13 +102,13 @@ namespace tormelor.system
         }
         protected void LinkButton1_Click(object sender, EventArgs e)
         {
+            if (velrinor.userclass.getqx() != 0 && velrinor.userclass.isdel(velrinor.userclass.getjueseid(), velrinor.userclass.menuid("system/smallfenlei.aspx")) != "1") return;
             if (check.ischecked(gdv) <= 0)
             {
                 Response.Write("<script>alert('您至少要选择一条记录。');window.history.go(-1);</script>");
             }
             else
             {
-                lbdel.Attributes.Add("onclick", "javascript:return confirm('确定删除吗?');");
                 foreach (GridViewRow gr in gdv.Rows)
                 {
                     CheckBox CheckBox1 = (CheckBox)gr.FindControl("CheckBox1");
@@ -122,6 +124,7 @@ namespace tormelor.system
         }
         protected void gdv_RowDeleting(object sender, GridViewDeleteEventArgs e)
         {
+            if (velrinor.userclass.getqx() != 0 && velrinor.userclass.isdel(velrinor.userclass.getjueseid(), velrinor.userclass.menuid("system/smallfenlei.aspx")) != "1") return;
             string sql = "delete from smallfenlei where id=" + gdv.DataKeys[e.RowIndex].Value.ToString();
             SqlHelper.ExecuteSql(sql);
             DataGridDataBind();

@@ -14,6 +14,7 @@ namespace tormelor.system
     {
         protected void Page_Load(object sender, EventArgs e)
         {
+            teldatec.check.islogin();
             if (!IsPostBack)
             {
                 string strSql = "select * from fenlei where id is not null";
@@ -22,7 +23,6 @@ namespace tormelor.system
                 this.ddlfenlei.DataTextField = "fenlei";
                 this.ddlfenlei.DataValueField = "id";
                 this.ddlfenlei.DataBind();
-                teldatec.check.islogin();
                 if (Request.QueryString["id"] != null)
                 {
                     // ID存在

@@ -62,12 +62,12 @@ namespace tormelor.system
         }
         protected void Page_Load(object sender, EventArgs e)
         {
+            teldatec.check.islogin();
             fenye1.NavigationClick += new EventHandler(this.fenye1_NavigationClick);
 
             this.lbdel.Attributes.Add("onclick", "javascript:return confirm('确定删除吗?');");
             if (!IsPostBack)
             {
-                teldatec.check.islogin();
                 if (velrinor.userclass.getqx() != 0)
                 {
                     //权限判断处理过程开始
@@ -98,6 +98,7 @@ namespace tormelor.system
 
         protected void gdv_RowDeleting(object sender, GridViewDeleteEventArgs e)
         {
+            if (velrinor.userclass.getqx() != 0 && velrinor.userclass.isdel(velrinor.userclass.getjueseid(), velrinor.userclass.menuid("system/zhigong.aspx")) != "1") return;
             string sql = "delete from zhigong where id=" + gdv.DataKeys[e.RowIndex].Value.ToString();
 
             SqlHelper.ExecuteSql(sql);
@@ -206,9 +207,11 @@ namespace tormelor.system
         }
         protected void LinkButton1_Click(object sender, EventArgs e)
         {
+            if (velrinor.userclass.getqx() != 0 && velrinor.userclass.isdel(velrinor.userclass.getjueseid(), velrinor.userclass.menuid("system/zhigong.aspx")) != "1") return;
             if (teldatec.check.ischecked(gdv) <= 0)
             {
                 Response.Write("<script>alert('您至少要选择一条记录。');window.history.go(-1);</script>");
+                return;
             }
             foreach (GridViewRow Grv in gdv.Rows)
             {

@@ -31,9 +31,9 @@ namespace tormelor.system
 
         protected void Page_Load(object sender, EventArgs e)
         {
+            teldatec.check.islogin();
             if (!IsPostBack)
             {
-                teldatec.check.islogin();
                 if (Request.QueryString["id"] != null)
                 {
                     this.Button1.Visible = false;
