@@ -54,10 +54,12 @@ namespace tormelor
             {
                 if (myred["pwd"].ToString() != strClass.StringHelper.Get_MD5(pwd))
                 {
+                    myred.Close();
                     ClientScript.RegisterStartupScript(typeof(Page), "aa", "alert('用户名或密码错误，请重新输入！')", true);
                 }
                 else if (myred["locked"].ToString() != "N")
                 {
+                    myred.Close();
                     ClientScript.RegisterStartupScript(typeof(Page), "aa", "alert('您的账号被锁定，请联系系统管理员解锁！')", true);
                 }
                 else

@@ -161,6 +161,7 @@ namespace tormelor.system
             if (pds.Tables[0].Columns.Count < Cols)
             {
                 Strmsg = Strmsg + "导入Excel格式错误！Excel只有" + columsNum.ToString() + "列";
+                return Strmsg;
             }
 
             rowsNum = pds.Tables[0].Rows.Count;
