@@ -296,7 +296,7 @@ namespace tormelor.system
                 if (ChkID.Checked)
                 {
                     string strdel = "delete from dangan where id=" + this.gdv.DataKeys[dgi.RowIndex].Value.ToString();
-                    velrinor.userclass.caozuolog(velrinor.userclass.getuserxm(this.gdv.DataKeys[dgi.RowIndex].Value.ToString()), velrinor.userclass.getuserid(), "删除用户", System.DateTime.Now.ToString(), teldatec.check.getip());
+                    velrinor.userclass.caozuolog(Convert.ToString(SqlHelper.ExecuteScalar("select dangan from dangan where id=@id", new System.Data.SqlClient.SqlParameter("@id", this.gdv.DataKeys[dgi.RowIndex].Value))), velrinor.userclass.getuserid(), "删除档案", System.DateTime.Now.ToString(), teldatec.check.getip());
                     SqlHelper.ExecuteSql(strdel);
                 }
             }
