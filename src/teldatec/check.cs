@@ -15,12 +15,14 @@ namespace teldatec
         /// </summary>
         public static void islogin()
         {
+            if (HttpContext.Current.Items["xxuser"] != null) return;   // 本次请求已核对过
             if (HttpContext.Current.Request.Cookies["xxuser"] == null || HttpContext.Current.Request.Cookies["xxuser"]["xm"] == null || HttpContext.Current.Request.Cookies["xxuser"]["pwd"] == null || HttpContext.Current.Request.Cookies["xxuser"]["jueseid"] == null
                 || SqlHelper.ExecuteScalar("select id from manage where cast(id as nvarchar(20))=@id and pwd=@pwd and cast(jueseid as nvarchar(20))=@jueseid", new SqlParameter("@id", HttpContext.Current.Request.Cookies["xxuser"]["id"] ?? ""), new SqlParameter("@pwd", HttpContext.Current.Request.Cookies["xxuser"]["pwd"]), new SqlParameter("@jueseid", HttpContext.Current.Request.Cookies["xxuser"]["jueseid"])) == null)
             {
                 HttpContext.Current.Response.Write("<script type='text/javascript'>window.top.location = '" + HttpContext.Current.Request.ApplicationPath + "Default.aspx';</script>");
                 HttpContext.Current.Response.End();
             }
+            HttpContext.Current.Items["xxuser"] = true;
         }
         /// <summary>
         /// 取得ip地址
