@@ -228,8 +228,15 @@ public class SystemTests
         b.Get("system/juese.aspx");
         b.Post(eventTarget: "gdv", eventArgument: "Delete$" + Rows(b.Html).FindIndex(r => r.Contains(">借阅员<")));
         Assert.DoesNotContain(">借阅员<", b.Html);
+        string name = Unique("r");
+        b.Get("system/manageadd.aspx");
+        b.Post(new() { ["xm"] = name, ["userxm"] = name, ["pwd1"] = "pass123", ["pwd2"] = "pass123", ["ddljueseid"] = "4", ["Button1"] = "添加" });
+        b.Get("system/juese.aspx");
         b.Post(new() { [Box(Row(b.Html, "查询员"))] = "on" }, eventTarget: "lbdel");
         Assert.Contains("成功删除所选记录", b.Html);
+        var q = new Browser(site);
+        q.Login(name, "pass123");
+        Assert.DoesNotContain("system/juese.aspx", q.Get("left.aspx")); // an admin of a deleted role is no super admin
         b.Get("system/juese.aspx");
         Assert.DoesNotContain(">查询员<", b.Html);
         Assert.Contains(">档案员<", b.Html);

@@ -473,6 +473,10 @@ namespace velrinor
                 {
                     qx = System.Convert.ToByte(obj);
                 }
+                else
+                {
+                    qx = 1;//角色已删除，不是超级管理员
+                }
             }
             return qx;
         }
