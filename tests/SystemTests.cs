@@ -24,10 +24,10 @@ public class SystemTests
         return b;
     }
 
-    static void AddAdmin(Browser b, string name, string pwd = "pass123")
+    static void AddAdmin(Browser b, string name, string pwd = "pass123", string role = "1")
     {
         b.Get("system/manageadd.aspx");
-        b.Post(new() { ["xm"] = name, ["userxm"] = "测试" + name, ["pwd1"] = pwd, ["pwd2"] = pwd, ["Button1"] = "添加" });
+        b.Post(new() { ["xm"] = name, ["userxm"] = "测试" + name, ["pwd1"] = pwd, ["pwd2"] = pwd, ["ddljueseid"] = role, ["Button1"] = "添加" });
         Assert.Contains("管理员信息添加成功", b.Html);
     }
 
@@ -229,8 +229,7 @@ public class SystemTests
         b.Post(eventTarget: "gdv", eventArgument: "Delete$" + Rows(b.Html).FindIndex(r => r.Contains(">借阅员<")));
         Assert.DoesNotContain(">借阅员<", b.Html);
         string name = Unique("r");
-        b.Get("system/manageadd.aspx");
-        b.Post(new() { ["xm"] = name, ["userxm"] = name, ["pwd1"] = "pass123", ["pwd2"] = "pass123", ["ddljueseid"] = "4", ["Button1"] = "添加" });
+        AddAdmin(b, name, role: "4");
         b.Get("system/juese.aspx");
         b.Post(new() { [Box(Row(b.Html, "查询员"))] = "on" }, eventTarget: "lbdel");
         Assert.Contains("成功删除所选记录", b.Html);
