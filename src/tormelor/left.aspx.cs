@@ -59,13 +59,7 @@ namespace tormelor
                 string strHtmlSub = "";
                 if (ds1.Tables[0].Rows.Count > 0)
                 {
-                    object objSql = strHtml;
-                    object[] objArraySql =
-                    {
-                        objSql, 
-                        "<dd><div class='title'><span><img src='"+teldatec.check.getseting("skin")+"/images/leftico04.png' /></span>"+menuMe+"</div>"
-                    };
-                    strHtml = string.Concat(objArraySql);
+                    strHtml += "<dd><div class='title'><span><img src='"+teldatec.check.getseting("skin")+"/images/leftico04.png' /></span>"+menuMe+"</div>";
                     strHtmlSub = "<ul class='menuson'>";
                     num = num + 1;
                     for (i = 0; i <= ds1.Tables[0].Rows.Count - 1; i++)
