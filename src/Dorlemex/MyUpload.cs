@@ -88,7 +88,7 @@ namespace Dorlemex
                 {
                     string fileName = PathToName(PostedFile.FileName);
                     string fileEx = System.IO.Path.GetExtension(fileName).ToLower();//得到扩展名  
-                    String DateTimes = DateTime.Now.ToString("yyyyMMddHHmmss").ToString();
+                    String DateTimes = DateTime.Now.ToString("yyyyMMddHHmmss");
                     //处理文件
                     if (string.IsNullOrEmpty(fileEx) || Array.IndexOf(Extension.Split(','), fileEx.Substring(1).ToLower()) == -1)
                     {

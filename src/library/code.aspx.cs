@@ -32,9 +32,9 @@ namespace library
                 random.GetBytes(bytes);
                 number = BitConverter.ToInt32(bytes, 0) & int.MaxValue;
                 if (number % 2 == 0)
-                    code = (char)('0' + (char)(number % 10));
+                    code = (char)('0' + number % 10);
                 else
-                    code = (char)('A' + (char)(number % 26));
+                    code = (char)('A' + number % 26);
                 checkCode += code.ToString();
             }
             return checkCode;
@@ -45,7 +45,7 @@ namespace library
                 return;
             System.Drawing.Color[] c = { System.Drawing.Color.Red, System.Drawing.Color.Green, System.Drawing.Color.Orange, System.Drawing.Color.Brown, System.Drawing.Color.DarkBlue };
             string[] fonts = { "Arial" };
-            System.Drawing.Bitmap image = new System.Drawing.Bitmap((int)System.Math.Ceiling((checkCode.Length * 12.5)), 20);
+            System.Drawing.Bitmap image = new System.Drawing.Bitmap((int)System.Math.Ceiling(checkCode.Length * 12.5), 20);
             System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(image);
             try
             {
