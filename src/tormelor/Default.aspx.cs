@@ -74,10 +74,8 @@ namespace tormelor
                     Response.Cookies.Add(mycookie);       //添加Cookie
                     SqlHelper.ExecuteSql("update manage set lastlogintime='" + System.DateTime.Now.ToString() + "',lastloginip='" + this.Page.Request.UserHostAddress + "',logintimes=logintimes+1 where id=" + myred["id"].ToString());
                     myred.Close();
-                    DateTime dateTime = Convert.ToDateTime(System.DateTime.Now.ToString());
-                    userclass.loginoutlog(Convert.ToInt64(mycookie["id"]), dateTime, "1", check.getip());
-                    string url = "main.aspx";
-                    Response.Redirect(url);
+                    userclass.loginoutlog(Convert.ToInt64(mycookie["id"]), System.DateTime.Now, "1", check.getip());
+                    Response.Redirect("main.aspx");
 
                 }
             }

@@ -236,9 +236,8 @@ namespace velrinor
         public static string getmenuids(string jueseid)
         {
             string str = "0";
-            string jid = jueseid;
-            if (!isid(jid)) return str;
-            object obj = SqlHelper.ExecuteScalar("select menu from juese where id=" + jid);
+            if (!isid(jueseid)) return str;
+            object obj = SqlHelper.ExecuteScalar("select menu from juese where id=" + jueseid);
             if (obj != null)
             {
                 str = obj.ToString();
