@@ -306,14 +306,14 @@ namespace velrinor
         /// <summary>
         /// 得到物品名
         /// </summary>
-        /// <param name="userid"></param>
+        /// <param name="wupinid"></param>
         /// <returns></returns>
-        public static string getwupin(string userid)
+        public static string getwupin(string wupinid)
         {
             string str = "";
-            if (userid != "" && strClass.StringHelper.IsInteger(userid))
+            if (wupinid != "" && strClass.StringHelper.IsInteger(wupinid))
             {
-                object obj = SqlHelper.ExecuteScalar("select wupin from wupin where id=" + userid);
+                object obj = SqlHelper.ExecuteScalar("select wupin from wupin where id=" + wupinid);
                 if (obj != null)
                 {
                     str = obj.ToString();
@@ -325,14 +325,14 @@ namespace velrinor
         /// <summary>
         /// 得到规格
         /// </summary>
-        /// <param name="userid"></param>
+        /// <param name="wupinid"></param>
         /// <returns></returns>
-        public static string getguige(string userid)
+        public static string getguige(string wupinid)
         {
             string str = "";
-            if (userid != "" && strClass.StringHelper.IsInteger(userid))
+            if (wupinid != "" && strClass.StringHelper.IsInteger(wupinid))
             {
-                object obj = SqlHelper.ExecuteScalar("select guige from wupin where id=" + userid);
+                object obj = SqlHelper.ExecuteScalar("select guige from wupin where id=" + wupinid);
                 if (obj != null)
                 {
                     str = obj.ToString();
@@ -344,14 +344,14 @@ namespace velrinor
         /// <summary>
         /// 得到单位
         /// </summary>
-        /// <param name="userid"></param>
+        /// <param name="wupinid"></param>
         /// <returns></returns>
-        public static string getdanwei(string userid)
+        public static string getdanwei(string wupinid)
         {
             string str = "";
-            if (userid != "" && strClass.StringHelper.IsInteger(userid))
+            if (wupinid != "" && strClass.StringHelper.IsInteger(wupinid))
             {
-                object obj = SqlHelper.ExecuteScalar("select danwei from wupin where id=" + userid);
+                object obj = SqlHelper.ExecuteScalar("select danwei from wupin where id=" + wupinid);
                 if (obj != null)
                 {
                     str = obj.ToString();
@@ -363,14 +363,14 @@ namespace velrinor
         /// <summary>
         /// 得到条码
         /// </summary>
-        /// <param name="userid"></param>
+        /// <param name="wupinid"></param>
         /// <returns></returns>
-        public static string gettiaoma(string userid)
+        public static string gettiaoma(string wupinid)
         {
             string str = "";
-            if (userid != "" && strClass.StringHelper.IsInteger(userid))
+            if (wupinid != "" && strClass.StringHelper.IsInteger(wupinid))
             {
-                object obj = SqlHelper.ExecuteScalar("select tiaoma from wupin where id=" + userid);
+                object obj = SqlHelper.ExecuteScalar("select tiaoma from wupin where id=" + wupinid);
                 if (obj != null)
                 {
                     str = obj.ToString();
