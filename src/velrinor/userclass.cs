@@ -153,6 +153,15 @@ namespace velrinor
             return ret;
         }
         /// <summary>
+        /// 当前用户能否删除此菜单页的记录：超级管理员，或角色有此菜单的删除权限
+        /// </summary>
+        /// <param name="url"></param>
+        /// <returns></returns>
+        public static bool candel(string url)
+        {
+            return getqx() == 0 || isdel(getjueseid(), menuid(url)) == "1";
+        }
+        /// <summary>
         /// 绑定下拉
         /// </summary>
         /// <param name="ddl"></param>

@@ -106,7 +106,7 @@ namespace wuzi
         }
         protected void LinkButton1_Click(object sender, EventArgs e)
         {
-            if (velrinor.userclass.getqx() != 0 && velrinor.userclass.isdel(velrinor.userclass.getjueseid(), velrinor.userclass.menuid("system/juese.aspx")) != "1") return;
+            if (!velrinor.userclass.candel("system/juese.aspx")) return;
             if (teldatec.check.ischecked(gdv) <= 0)
             {
                 Response.Write("<script>alert('您至少要选择一条记录。');window.history.go(-1);</script>");
@@ -128,7 +128,7 @@ namespace wuzi
         }
         protected void gdv_RowDeleting(object sender, GridViewDeleteEventArgs e)
         {
-            if (velrinor.userclass.getqx() != 0 && velrinor.userclass.isdel(velrinor.userclass.getjueseid(), velrinor.userclass.menuid("system/juese.aspx")) != "1") return;
+            if (!velrinor.userclass.candel("system/juese.aspx")) return;
             string sql = "delete from juese where id=" + gdv.DataKeys[e.RowIndex].Value.ToString();
 
             SqlHelper.ExecuteSql(sql);

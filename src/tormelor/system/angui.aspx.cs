@@ -63,7 +63,7 @@ namespace tormelor.system
         //删除操作
         protected void LinkButton1_Click(object sender, EventArgs e)
         {
-            if (velrinor.userclass.getqx() != 0 && velrinor.userclass.isdel(velrinor.userclass.getjueseid(), velrinor.userclass.menuid("system/angui.aspx")) != "1") return;
+            if (!velrinor.userclass.candel("system/angui.aspx")) return;
             string sql;
             if (teldatec.check.ischecked(gdv) <= 0)
             {
@@ -87,7 +87,7 @@ namespace tormelor.system
 
         protected void gdv_RowDeleting(object sender, System.Web.UI.WebControls.GridViewDeleteEventArgs e)
         {
-            if (velrinor.userclass.getqx() != 0 && velrinor.userclass.isdel(velrinor.userclass.getjueseid(), velrinor.userclass.menuid("system/angui.aspx")) != "1") return;
+            if (!velrinor.userclass.candel("system/angui.aspx")) return;
             string sql = "delete from anguiming where id=" + Convert.ToInt64(this.gdv.DataKeys[e.RowIndex].Value).ToString();
             SqlHelper.ExecuteSql(sql);
             DataGridDataBind();

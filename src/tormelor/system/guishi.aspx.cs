@@ -120,7 +120,7 @@ namespace tormelor.system
 
         protected void LinkButton1_Click(object sender, EventArgs e)
         {
-            if (userclass.getqx() != 0 && userclass.isdel(userclass.getjueseid(), userclass.menuid("system/guishi.aspx")) != "1") return;
+            if (!userclass.candel("system/guishi.aspx")) return;
             if (check.ischecked(gdv) <= 0)
             {
                 Response.Write("<script>alert('您至少要选择一条记录。');window.history.go(-1);</script>");
@@ -146,7 +146,7 @@ namespace tormelor.system
 
         protected void gdv_RowDeleting(object sender, GridViewDeleteEventArgs e)
         {
-            if (userclass.getqx() != 0 && userclass.isdel(userclass.getjueseid(), userclass.menuid("system/guishi.aspx")) != "1") return;
+            if (!userclass.candel("system/guishi.aspx")) return;
             string sql = "delete from guishi where id=" + gdv.DataKeys[e.RowIndex].Value.ToString();
             SqlHelper.ExecuteSql(sql);
             this.DataGridDataBind();

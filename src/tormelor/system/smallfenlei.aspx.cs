@@ -102,7 +102,7 @@ namespace tormelor.system
         }
         protected void LinkButton1_Click(object sender, EventArgs e)
         {
-            if (velrinor.userclass.getqx() != 0 && velrinor.userclass.isdel(velrinor.userclass.getjueseid(), velrinor.userclass.menuid("system/smallfenlei.aspx")) != "1") return;
+            if (!velrinor.userclass.candel("system/smallfenlei.aspx")) return;
             if (check.ischecked(gdv) <= 0)
             {
                 Response.Write("<script>alert('您至少要选择一条记录。');window.history.go(-1);</script>");
@@ -124,7 +124,7 @@ namespace tormelor.system
         }
         protected void gdv_RowDeleting(object sender, GridViewDeleteEventArgs e)
         {
-            if (velrinor.userclass.getqx() != 0 && velrinor.userclass.isdel(velrinor.userclass.getjueseid(), velrinor.userclass.menuid("system/smallfenlei.aspx")) != "1") return;
+            if (!velrinor.userclass.candel("system/smallfenlei.aspx")) return;
             string sql = "delete from smallfenlei where id=" + gdv.DataKeys[e.RowIndex].Value.ToString();
             SqlHelper.ExecuteSql(sql);
             DataGridDataBind();

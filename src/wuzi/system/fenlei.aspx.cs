@@ -102,7 +102,7 @@ namespace wuzi.system
         }
         protected void LinkButton1_Click(object sender, EventArgs e)
         {
-            if (velrinor.userclass.getqx() != 0 && velrinor.userclass.isdel(velrinor.userclass.getjueseid(), velrinor.userclass.menuid("system/fenlei.aspx")) != "1") return;
+            if (!velrinor.userclass.candel("system/fenlei.aspx")) return;
             if (check.ischecked(gdv) <= 0)
             {
                 Response.Write("<script>alert('您至少要选择一条记录。');window.history.go(-1);</script>");
@@ -126,7 +126,7 @@ namespace wuzi.system
         }
         protected void gdv_RowDeleting(object sender, GridViewDeleteEventArgs e)
         {
-            if (velrinor.userclass.getqx() != 0 && velrinor.userclass.isdel(velrinor.userclass.getjueseid(), velrinor.userclass.menuid("system/fenlei.aspx")) != "1") return;
+            if (!velrinor.userclass.candel("system/fenlei.aspx")) return;
             string sql = "delete from fenlei where id=" + gdv.DataKeys[e.RowIndex].Value.ToString();
             SqlHelper.ExecuteSql(sql);
 

@@ -53,7 +53,7 @@ namespace wuzi.system
          
         protected void gdv_RowDeleting(object sender, System.Web.UI.WebControls.GridViewDeleteEventArgs e)
         {           
-            if (velrinor.userclass.getqx() != 0 && velrinor.userclass.isdel(velrinor.userclass.getjueseid(), velrinor.userclass.menuid("system/manage.aspx")) != "1") return;
+            if (!velrinor.userclass.candel("system/manage.aspx")) return;
             string sql = "delete from manage where id=" + Convert.ToInt64(this.gdv.DataKeys[e.RowIndex].Value).ToString();
             SqlHelper.ExecuteSql(sql);
             DataGridDataBind();
@@ -199,7 +199,7 @@ namespace wuzi.system
         //删除操作
         protected void LinkButton1_Click(object sender, EventArgs e)
         {
-            if (velrinor.userclass.getqx() != 0 && velrinor.userclass.isdel(velrinor.userclass.getjueseid(), velrinor.userclass.menuid("system/manage.aspx")) != "1") return;
+            if (!velrinor.userclass.candel("system/manage.aspx")) return;
             string sql;
             if (teldatec.check.ischecked(gdv) <= 0)
             {
